@@ -164,6 +164,17 @@ public class MainMenu : MonoBehaviour
     }
 
     /// <summary>
+    /// The road picker: sets the road, speaks its line, then refreshes the start/buy button and
+    /// price through OnSelectEnvsMenu.
+    /// </summary>
+    public void OnSelectScene(int sceneIdx)
+    {
+        GameController._instance_.OnSetScene(sceneIdx);
+        StateManager._instance_.SetState(StateManager.GameState.gs_abadanSelect + sceneIdx);
+        OnSelectEnvsMenu();
+    }
+
+    /// <summary>
     /// The car is checked before the scene, so when both are locked only the car dialog appears.
     /// </summary>
     public void StartGame()

@@ -334,5 +334,8 @@ public class VoiceCatcher : MonoBehaviour {
         VoiceController._instance_._inGameSnowyVoice.Clear();
         VoiceController._instance_._inGameNightVoice.Clear();
         VoiceController._instance_._inGameMainMenuVoice.Clear();
+        VoiceController._instance_._gemPickupVoice.Clear();
+        VoiceController._instance_._afterAdSeenVoice.Clear();
+        VoiceController._instance_._policeCrashedVoice.Clear();
     }
 }

@@ -309,20 +309,20 @@ public class VoiceController : MonoBehaviour
                 _voicesAudioSource.PlayOneShot(_afterMagicboxVoice[_afterMagicboxIdx++]);
                 break;
             case StateManager.GameState.gs_afterWheels:
-                _afterWheelsIdx %= _afterMagicboxVoice.Count;
-                _voicesAudioSource.PlayOneShot(_afterMagicboxVoice[_afterWheelsIdx++]);
+                _afterWheelsIdx %= _afterWheelsVoice.Count;
+                _voicesAudioSource.PlayOneShot(_afterWheelsVoice[_afterWheelsIdx++]);
                 break;
             case StateManager.GameState.gs_wheelsBigger:
                 _wheelsBiggerIdx %= _wheelsBiggerVoice.Count;
                 _voicesAudioSource.PlayOneShot(_wheelsBiggerVoice[_wheelsBiggerIdx++]);
                 break;
             case StateManager.GameState.gs_wheelsDiffer:
-                _wheelsSmallerIdx %= _wheelsDifferVoice.Count;
-                _voicesAudioSource.PlayOneShot(_wheelsDifferVoice[_wheelsSmallerIdx++]);
+                _wheelsDifferIdx %= _wheelsDifferVoice.Count;
+                _voicesAudioSource.PlayOneShot(_wheelsDifferVoice[_wheelsDifferIdx++]);
                 break;
             case StateManager.GameState.gs_wheelsSmaller:
-                _wheelsDifferIdx %= _wheelsSmallerVoice.Count;
-                _voicesAudioSource.PlayOneShot(_wheelsSmallerVoice[_wheelsDifferIdx++]);
+                _wheelsSmallerIdx %= _wheelsSmallerVoice.Count;
+                _voicesAudioSource.PlayOneShot(_wheelsSmallerVoice[_wheelsSmallerIdx++]);
                 break;
             case StateManager.GameState.gs_carSelect1:
                 _carSelect1Idx %= _carSelect1Voice.Count;
