@@ -44,6 +44,15 @@ public static class Scenes
         return Obj(name, parent).AddComponent<Button>();
     }
 
+    // an upgrade button showing its level and next cost
+    static Button UpgradeBttn(string category, GameObject parent, out Text levTxt, out Text coinsTxt)
+    {
+        Button bttn = Bttn(category + "Bttn", parent);
+        levTxt = Txt(category + "LevTxt", bttn.gameObject);
+        coinsTxt = Txt(category + "CoinsTxt", bttn.gameObject);
+        return bttn;
+    }
+
     static AudioClip Clip(string name, float seconds = 1f)
     {
         return AudioClip.Create(name, (int)(seconds * 8000), 1, 8000, false);
@@ -250,18 +259,10 @@ public static class Scenes
         GameObject carsMenu = Obj("CarsMenu", canvas);
         CarsMenu cars = carsMenu.AddComponent<CarsMenu>();
         cars._mainMenu = menu;
-        cars._speedBttn = Bttn("SpeedBttn", carsMenu);
-        cars._speedLevTxt = Txt("SpeedLevTxt", cars._speedBttn.gameObject);
-        cars._speedCoinsTxt = Txt("SpeedCoinsTxt", cars._speedBttn.gameObject);
-        cars._stabilityBttn = Bttn("StabilityBttn", carsMenu);
-        cars._stabilityLevTxt = Txt("StabilityLevTxt", cars._stabilityBttn.gameObject);
-        cars._stabilityCoinsTxt = Txt("StabilityCoinsTxt", cars._stabilityBttn.gameObject);
-        cars._flipFactorBttn = Bttn("FlipFactorBttn", carsMenu);
-        cars._flipFactorLevTxt = Txt("FlipFactorLevTxt", cars._flipFactorBttn.gameObject);
-        cars._flipFactorCoinsTxt = Txt("FlipFactorCoinsTxt", cars._flipFactorBttn.gameObject);
-        cars._fourWDBttn = Bttn("FourWDBttn", carsMenu);
-        cars._fourWDLevTxt = Txt("FourWDLevTxt", cars._fourWDBttn.gameObject);
-        cars._fourWDCoinsTxt = Txt("FourWDCoinsTxt", cars._fourWDBttn.gameObject);
+        cars._speedBttn = UpgradeBttn("Speed", carsMenu, out cars._speedLevTxt, out cars._speedCoinsTxt);
+        cars._stabilityBttn = UpgradeBttn("Stability", carsMenu, out cars._stabilityLevTxt, out cars._stabilityCoinsTxt);
+        cars._flipFactorBttn = UpgradeBttn("FlipFactor", carsMenu, out cars._flipFactorLevTxt, out cars._flipFactorCoinsTxt);
+        cars._fourWDBttn = UpgradeBttn("FourWD", carsMenu, out cars._fourWDLevTxt, out cars._fourWDCoinsTxt);
         menu._carsMenu = carsMenu;
         menu._envsMenu = Obj("EnvsMenu", canvas);
         Txt("EnvsTxt", menu._envsMenu, "انتخاب جاده".faConvert());

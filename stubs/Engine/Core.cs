@@ -34,7 +34,6 @@ namespace UnityEngine
         public static implicit operator bool(Object exists) => !(exists is null) && !exists.IsDead;
         public override bool Equals(object other) => other is null ? IsDead : other is Object o && this == o;
         public override int GetHashCode() => base.GetHashCode();
-        public override string ToString() => name + " (" + GetType().FullName + ")";
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
             => (T)Engine.Instantiate(original, position, rotation);
@@ -568,8 +567,6 @@ namespace UnityEngine
         {
             while (e is TargetInvocationException && e.InnerException != null) e = e.InnerException;
             Console.WriteLine("[exception] " + where + ": " + e.Message);
-            if (!string.IsNullOrEmpty(Environment.GetEnvironmentVariable("ENGINE_STACKTRACE")))
-                Console.Error.WriteLine(e);
         }
 
         internal static void SendMessage(GameObject go, string methodName, object value)

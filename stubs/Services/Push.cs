@@ -8,12 +8,11 @@ public static class OneSignal
 {
     public delegate void NotificationReceived(string message, Dictionary<string, object> additionalData, bool isActive);
 
-    /// <summary>The handler that the last Init kept.</summary>
-    public static NotificationReceived Handler { get; private set; }
+    static NotificationReceived _handler;
 
     public static void Init(string appId, string googleProjectNumber, NotificationReceived inNotificationDelegate)
     {
-        Handler = inNotificationDelegate;
+        _handler = inNotificationDelegate;
         Console.WriteLine("[push] initialized for app " + appId + " (project " + googleProjectNumber + ")");
     }
 }
