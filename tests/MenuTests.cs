@@ -170,6 +170,8 @@ public class MenuTests
         Assert.Equal(StateManager.StateType.s_normalState, states._stateType);
         states.SetState(StateManager.GameState.gs_leaderboard);
         Assert.Contains("builtin_leaderboardVoice", game.Output);
+        states.SetState(StateManager.GameState.gs_afterWheels);
+        Assert.Contains("builtin_afterWheelsVoice", game.Output);
         Host.Wait(11);
         Assert.Contains("builtin_inGameMainMenuVoice", game.Output);
     }

@@ -77,6 +77,7 @@ public class RunTests
         game.StartRun();
         game.Do("set Car1(Clone) Rigidbody.velocity 0,0,-100", "wait 11");
         Assert.False(CarController.__hasPolice);
+        Assert.Contains("[sound] VoiceController: builtin_inGameAbadanVoice", game.Output);
         game.Do("wait 0.4", "set Car1(Clone) Rigidbody.velocity 0,0,0");
         Assert.True(CarController.__hasPolice);
         Assert.Contains("[sound] VoiceController: builtin_policeApearingVoice", game.Output);
@@ -91,6 +92,7 @@ public class RunTests
         ChaseStarts(game);
         game.Do("wait 24.5");
         Assert.True(CarController.__hasPolice);
+        Assert.Contains("[sound] VoiceController: builtin_policeChasingVoice", game.Output);
         game.Do("wait 1.1");
         Assert.False(CarController.__hasPolice);
         Assert.Contains("builtin_policeGoneVoice", game.Output);
@@ -184,7 +186,7 @@ public class RunTests
     }
 
     [Fact]
-    public void CoinPitchRisesInAStreakAndLandingSoundsByAirTime()
+    public void CoinPitchRisesInAStreakAndLandingSoundsAndScoresByAirTime()
     {
         using var game = new Game();
         game.ToMainMenu();
@@ -197,10 +199,12 @@ public class RunTests
 
         foreach (string wheel in new[] { "Wheel0", "Wheel1", "Wheel2", "Wheel3" })
             game.Do("set " + wheel + " WheelCollider.isGrounded False");
-        game.Do("wait 0.8");
+        game.Do("wait 1.5");
         Assert.DoesNotContain("hitGround", game.Output);
+        Assert.Contains(Host.ScreenLines(), line => line.StartsWith("SplashDesc") && line.EndsWith("ماندن در هوا".faConvert()));
         game.Do("set Wheel2 WheelCollider.isGrounded True", "wait 0.1");
-        Assert.Contains("[sound] AudioController: hitGroundMedium", game.Output);
+        Assert.Contains("[sound] AudioController: hitGroundHard", game.Output);
+        Assert.InRange(CarController.__inAirScore, 200, 300);
     }
 
     [Fact]
