@@ -42,15 +42,6 @@ public class ServerTests
     }
 
     [Fact]
-    public void FailedDownloadKeepsTheBuiltInLines()
-    {
-        using var game = new Game();
-        game.ToMainMenu();
-        Assert.Equal("builtin_carCrashedVoice", VoiceController._instance_._carCrashedVoice[0].name);
-        Assert.Equal(-1, Game.Data.__voiceBundleVersion);
-    }
-
-    [Fact]
     public void NewPlayerRegistersSendsTheBestResultAndPagesTheLeaderboard()
     {
         using var game = Game.WithServer();

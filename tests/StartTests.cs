@@ -18,6 +18,9 @@ public class StartTests
         Host.Wait(3.5f);
         Assert.Equal(1, SceneManager.GetActiveScene().buildIndex);
         Assert.Contains("[sound] VoiceController: builtin_gameEnteredVoice", game.Output);
+        // no server: the built-in lines stay
+        Assert.Equal("builtin_carCrashedVoice", VoiceController._instance_._carCrashedVoice[0].name);
+        Assert.Equal(-1, Game.Data.__voiceBundleVersion);
     }
 
     [Fact]

@@ -150,9 +150,7 @@ namespace UnityEngine
         public T LoadAsset<T>(string name) where T : Object
         {
             if (_zip == null || !typeof(T).IsAssignableFrom(typeof(AudioClip))) return null;
-            ZipArchiveEntry entry = _zip.Entries.FirstOrDefault(e => string.Equals(e.FullName, name, StringComparison.OrdinalIgnoreCase))
-                ?? _zip.Entries.FirstOrDefault(e => string.Equals(e.Name, name, StringComparison.OrdinalIgnoreCase)
-                    || string.Equals(Path.GetFileNameWithoutExtension(e.Name), name, StringComparison.OrdinalIgnoreCase));
+            ZipArchiveEntry entry = _zip.GetEntry(name);
             if (entry == null || entry.Name.Length == 0) return null;
             byte[] data;
             using (Stream s = entry.Open())
