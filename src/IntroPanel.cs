@@ -101,7 +101,7 @@ public class IntroPanel : MonoBehaviour
 
         if (VoiceCatcher._instance_._bundleLoadingFailed)
         {
-            _loadingTxt.text = "خطا در بارگذاری محتوا !!";
+            _loadingTxt.text = Fa.faConvert("خطا در بارگذاری محتوا !!");
         }
     }
 }

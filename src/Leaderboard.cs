@@ -26,11 +26,15 @@ public class Leaderboard : MonoBehaviour
         AudioController._instance_.PlayClickAudio();
     }
 
+    private void Awake()
+    {
+        // Row 0's first cell, read once before any row is highlighted, sets the default colour
+        // that ClearLeaderboard restores after player rows are highlighted.
+        _initTextColor = _leaderboardTable.GetChild (0).GetChild (0).GetComponent<Text>().color;
+    }
+
     private void OnEnable()
     {
-        // Row 0's first cell sets the default colour that ClearLeaderboard restores after player
-        // rows are highlighted.
-        _initTextColor = _leaderboardTable.GetChild (0).GetChild (0).GetComponent<Text>().color;
         _pageNum = 0;
 
         if (!GameController._instance_.__gameData__.__isRegistered)

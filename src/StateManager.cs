@@ -84,7 +84,7 @@ public class StateManager : MonoBehaviour
     public float _highHeightThreshold = 20f;            //world y; cars start at y 4 to 8
     public float _highSpeedThreshold = 40f;             //units/s toward negative z
     public float _highDistanceThreshold = 1000f;
-    public float _policeApproachingThreashold = 40f;    //police spawns 18 behind the car
+    public float _policeApproachingThreashold = 10f;    //under the 15 behind at which a police car is removed; police spawns 18 behind
 
     void Awake()
     {

@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityStandardAssets.ImageEffects;
@@ -79,25 +80,49 @@ public class RunTests
         Assert.False(CarController.__hasPolice);
         Assert.Contains("[sound] VoiceController: builtin_inGameAbadanVoice", game.Output);
         game.Do("wait 0.4", "set Car1(Clone) Rigidbody.velocity 0,0,0");
-        Assert.True(CarController.__hasPolice);
-        Assert.Contains("[sound] VoiceController: builtin_policeApearingVoice", game.Output);
-        Assert.Contains("[sound] PoliceCar(Clone): policeApproaching", game.Output);
-        Assert.Contains("[sound] VoiceController: builtin_policeApprochingVoice", game.Output);
+        PoliceClosesIn(game, 1);
     }
+
+    // A police car that has just appeared behind is announced only when it closes in within 10.
+    static void PoliceClosesIn(Game game, int chase)
+    {
+        Assert.True(CarController.__hasPolice);
+        Assert.Equal(chase, Count(game, "builtin_policeApearingVoice"));
+        Assert.Equal(chase - 1, Count(game, "[sound] PoliceCar(Clone): policeApproaching"));
+        float wait = (CarController.__policeDist - 12f) / 20f;
+        game.Do("set PoliceCar(Clone) Rigidbody.velocity 0,0,-20", "wait " + wait.ToString(CultureInfo.InvariantCulture));
+        Assert.Equal(chase - 1, Count(game, "[sound] PoliceCar(Clone): policeApproaching"));
+        game.Do("wait 0.3", "set PoliceCar(Clone) Rigidbody.velocity 0,0,0");
+        Assert.Equal(chase, Count(game, "[sound] PoliceCar(Clone): policeApproaching"));
+        Assert.Equal(chase, Count(game, "builtin_policeApprochingVoice"));
+    }
+
+    static int Count(Game game, string text) => game.Output.Split(text).Length - 1;
 
     [Fact]
     public void PoliceAppearsBehindPastDistanceAndGivesUpWhenItsTimerRunsOut()
     {
         using var game = new Game();
         ChaseStarts(game);
-        game.Do("wait 24.5");
-        Assert.True(CarController.__hasPolice);
-        Assert.Contains("[sound] VoiceController: builtin_policeChasingVoice", game.Output);
-        game.Do("wait 1.1");
-        Assert.False(CarController.__hasPolice);
-        Assert.Contains("builtin_policeGoneVoice", game.Output);
-        Assert.Equal(4000, CarController.__policeScapeScore);
-        Assert.False(GameController._instance_.__gameIsOver);
+        for (int chase = 1; chase <= 2; chase++)
+        {
+            game.Do("wait 24.5");
+            Assert.True(CarController.__hasPolice);
+            Assert.Contains("[sound] VoiceController: builtin_policeChasingVoice", game.Output);
+            game.Do("wait 1.1");
+            Assert.False(CarController.__hasPolice);
+            Assert.Equal(chase, Count(game, "builtin_policeGoneVoice"));
+            Assert.Equal(4000 * chase, CarController.__policeScapeScore);
+            Assert.False(GameController._instance_.__gameIsOver);
+            if (chase == 2)
+                break;
+            // The player drives on, the police car is left behind and removed, and the next one
+            // appears after another 1100.
+            CarController.__fuel = 1f;
+            game.Do("set Car1(Clone) Rigidbody.velocity 0,0,-20", "wait 2", "set Car1(Clone) Rigidbody.velocity 0,0,-100", "wait 11.4",
+                "set Car1(Clone) Rigidbody.velocity 0,0,0");
+            PoliceClosesIn(game, 2);
+        }
     }
 
     [Fact]
@@ -108,7 +133,10 @@ public class RunTests
         game.Do("hit PoliceCarTrigger FloorCollider", "wait 1");
         Assert.Equal(4000, CarController.__policeScapeScore);
         Assert.Contains("[sound] AudioController: policeCrashed", game.Output);
+        Assert.True(CarController.__policeCar);
+        game.Do("set Car1(Clone) Rigidbody.velocity 0,0,-20", "wait 1.5");
         Assert.False(CarController.__policeCar);
+        Assert.False(Game.Car._policeApproaching);
     }
 
     [Fact]

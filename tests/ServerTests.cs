@@ -1,5 +1,9 @@
+using System;
 using System.IO;
+using System.IO.Compression;
+using System.Security.Cryptography;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -42,11 +46,30 @@ public class ServerTests
     }
 
     [Fact]
+    public void SavedBundleThatCannotBeLoadedIsReportedByTheIntroWhichStillOpensTheMenu()
+    {
+        using var game = new Game();
+        game.Start();
+        // A saved bundle whose entry name has no location part, recorded with its own MD5.
+        string bundle = Path.Combine(game.SaveDir, "VoiceBundle", "bundle");
+        using (var zip = new ZipArchive(File.Create(bundle), ZipArchiveMode.Create))
+            zip.CreateEntry("assets/voices/line.wav");
+        GameController._instance_.SetBundleInfo(1, Convert.ToHexStringLower(MD5.HashData(File.ReadAllBytes(bundle))));
+
+        game.Start();
+        Host.Wait(1.5f);
+        Assert.True(VoiceCatcher._instance_._bundleLoadingFailed);
+        Assert.Equal("خطا در بارگذاری محتوا !!".faConvert(), Game.Text("BundleLoadingTxt"));
+        Host.Wait(3.5f);
+        Assert.Equal(1, SceneManager.GetActiveScene().buildIndex);
+    }
+
+    [Fact]
     public void NewPlayerRegistersSendsTheBestResultAndPagesTheLeaderboard()
     {
         using var game = Game.WithServer();
         game.Post("Registration.php", ("Username", "Sohrab"));
-        for (int i = 0; i < 10; i++)
+        for (int i = 0; i < 9; i++)
         {
             game.Post("Registration.php", ("Username", "Player" + i));
             game.Post("LeaderboardUpdate.php", ("Username", "Player" + i), ("Distance", "500"), ("Score", (5000 + i).ToString()));
@@ -64,18 +87,34 @@ public class ServerTests
         game.Do("set UsernameTxt Text.text Rostam", "wait 0.1", "click RegisterPanel OnRegister", "wait 0.1");
         Assert.False(Game.Shown("RegisterPanel"));
         Assert.True(Game.Data.__isRegistered);
-        Assert.Equal("Player9", Game.Text("Name0"));
+        Assert.Equal("Player8", Game.Text("Name0"));
         Assert.Equal("1", Game.Text("Rank0"));
 
+        // The own row, rank 10, is the first row of the second page.
         game.Do("click LeaderboardMenu OnNextPage", "wait 0.1");
-        Assert.Equal("Rostam", Game.Text("Name1"));
+        Assert.Equal("Rostam", Game.Text("Name0"));
         Assert.Equal("10", Game.Text("Rank0"));
-        Assert.Equal("1234", Game.Text("Score1"));
-        Assert.Equal(Color.yellow, Host.FindAny("Name1").GetComponent<Text>().color);
-        Assert.NotEqual(Color.yellow, Host.FindAny("Name0").GetComponent<Text>().color);
+        Assert.Equal("1234", Game.Text("Score0"));
+        AssertOnlyFirstRowHighlighted();
 
-        game.Do("click LeaderboardMenu OnNextPage", "wait 0.1", "click LeaderboardMenu OnPrevPage", "wait 0.1");
-        Assert.Equal("Player9", Game.Text("Name0"));
+        // Past the last page the server answers "overpage": the rows stay and the counter steps back.
+        game.Do("click LeaderboardMenu OnNextPage", "wait 0.1");
+        Assert.Equal("Rostam", Game.Text("Name0"));
+
+        // Reopened while the own row is still highlighted, the board restores the default colour.
+        game.Do("click LeaderboardMenu OnCloseLeaderboard", "click MainMenu OnShowLeaderboardMenu", "wait 0.1");
+        Assert.Equal("Player8", Game.Text("Name0"));
+        Assert.NotEqual(Color.yellow, Host.FindAny("Name0").GetComponent<Text>().color);
+        game.Do("click LeaderboardMenu OnNextPage", "wait 0.1");
+        AssertOnlyFirstRowHighlighted();
+        game.Do("click LeaderboardMenu OnPrevPage", "wait 0.1");
+        Assert.Equal("Player8", Game.Text("Name0"));
+    }
+
+    static void AssertOnlyFirstRowHighlighted()
+    {
+        Assert.Equal(Color.yellow, Host.FindAny("Name0").GetComponent<Text>().color);
+        Assert.NotEqual(Color.yellow, Host.FindAny("Name1").GetComponent<Text>().color);
     }
 
     [Fact]
