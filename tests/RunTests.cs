@@ -65,11 +65,11 @@ public class RunTests
         Assert.Equal(16, Game.Data.__total_gem);
         Assert.Equal("175", Game.Text("CoinsTxt"));
         Assert.Contains("[sound] AudioController: magicBoxFx", game.Output);
-        int before = game.Output.Split("[anim]").Length;
+        int before = Count(game, "[anim]");
         game.Do("wait 7.9");
-        Assert.Equal(before, game.Output.Split("[anim]").Length);
+        Assert.Equal(before, Count(game, "[anim]"));
         game.Do("wait 0.2");
-        Assert.True(game.Output.Split("[anim]").Length > before);
+        Assert.True(Count(game, "[anim]") > before);
     }
 
     static void ChaseStarts(Game game)
