@@ -119,7 +119,7 @@ public class AdsController : MonoBehaviour {
 
 				try{
 					_videoAdStat = VideoAdState.ad_saving;
-					FileStream stream = new FileStream(_localVideoAdPath, FileMode.Create);
+					using FileStream stream = new FileStream(_localVideoAdPath, FileMode.Create);
 	            	stream.Write(VideoAdDownloadingWWW.bytes,0,VideoAdDownloadingWWW.bytes.Length);
 	            	stream.Close();
 	            	_videoAdStat = VideoAdState.ad_ready;

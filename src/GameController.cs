@@ -218,8 +218,16 @@ public class GameController : MonoBehaviour
     public void LoadData()
     {
         BinaryFormatter _formatter = new BinaryFormatter();
-        FileStream _file = File.Open(Application.persistentDataPath + __gameData_fileName, FileMode.Open);
-        __gameData__ = (GameData)_formatter.Deserialize(_file);
+        using FileStream _file = File.Open(Application.persistentDataPath + __gameData_fileName, FileMode.Open);
+        try
+        {
+            __gameData__ = (GameData)_formatter.Deserialize(_file);
+        }
+        catch (System.Exception e) //unreadable save: start over as on the first start
+        {
+            Debug.LogError(e.ToString());
+            InitiateGameData();
+        }
         _file.Close();
     }
 

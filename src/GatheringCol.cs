@@ -62,6 +62,8 @@ public class GatheringCol : MonoBehaviour {
             {
                 AudioController._instance_.PlayMagicBoxFxAudio();
                 _hasMagic = (_hasBiggerBody || _hasBiggerFWhls || _hasBiggerRWhls || _hasSmallerBody || _hasSmallerFWhls || _hasSmallerRWhls || _hasBiggerWheels || _hasSmallerWheels);
+                if (_hasMagic)
+                    yield break;
                 int magicIdx = Random.Range(0, _magicCount);
                 switch (magicIdx)
                 {

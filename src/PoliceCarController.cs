@@ -191,8 +191,10 @@ public class PoliceCarController : CarController {
 
   public void PlayPoliceAproachingAudio()
   {
+      _ambulanceAudioSource.loop = false;
       _ambulanceAudioSource.clip = _policeAproachingAudio;
       _ambulanceAudioSource.Play();
+      _policeChasingPlaying = false;
   }
   public void StopPoliceAudio()
   {

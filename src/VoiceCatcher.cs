@@ -116,18 +116,23 @@ public class VoiceCatcher : MonoBehaviour {
         yield return _voiceCatcherWWW;
         if (_voiceCatcherWWW.error != null) {
             _bundleDownloadFailed = true;
+            _voiceCatcherWWW.Dispose();
+            _voiceCatcherWWW = null;
             _voicesReady = true;
         }
         else if (GetMD5HashFromBytes(_voiceCatcherWWW.bytes).CompareTo(bundleMD5) != 0) {
             _bundleDownloadFailed = true;
+            _voiceCatcherWWW.Dispose();
+            _voiceCatcherWWW = null;
             _voicesReady = true;
         }
         else {
+            AssetBundle bundle = null;
             try {
-                FileStream stream = new FileStream(_localVoiceBundlePath, FileMode.Create);
+                using FileStream stream = new FileStream(_localVoiceBundlePath, FileMode.Create);
                 stream.Write(_voiceCatcherWWW.bytes, 0, _voiceCatcherWWW.bytes.Length);
                 stream.Close();
-                AssetBundle bundle = _voiceCatcherWWW.assetBundle;
+                bundle = _voiceCatcherWWW.assetBundle;
                 _voiceDownloadProgressVal = 1f;
                 _voiceCatcherWWW.Dispose();
                 _voiceCatcherWWW = null;
@@ -138,6 +143,8 @@ public class VoiceCatcher : MonoBehaviour {
                 bundle.Unload(false);
                 _voicesReady = true;
             } catch (System.Exception e) {
+                if (bundle != null)
+                    bundle.Unload(false);
                 _bundleDownloadFailed = true;
                 _voicesReady = true;
                 Debug.LogError(e.ToString());
@@ -162,7 +169,8 @@ public class VoiceCatcher : MonoBehaviour {
         _latestBundleVersion = bundleVersion;
         _latestBundleMD5 = bundleMD5;
         GameController._instance_.SetBundleInfo(bundleVersion, bundleMD5);
-        bundle.Unload(false);
+        if (bundle != null)
+            bundle.Unload(false);
         _loadingBundle = false;
         _voicesReady = true;
     }

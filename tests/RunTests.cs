@@ -144,6 +144,11 @@ public class RunTests
     {
         using var game = new Game();
         ChaseStarts(game);
+        // After a pause in the chase the approach clip plays once and the siren comes back.
+        game.Do("click _HUD_ OnPause", "wait 0.5", "click PausePanel OnResume", "wait 2.1");
+        AudioSource siren = Host.FindAny("PoliceCar(Clone)").GetComponent<AudioSource>();
+        Assert.Equal("policeSiren", siren.clip.name);
+        Assert.True(siren.isPlaying);
         game.Do("set PoliceCar(Clone) Rigidbody.velocity 0,0,-200", "wait 0.3");
         Assert.True(GameController._instance_.__gameIsOver);
         Assert.Equal("پلیس شما را گرفت!".faConvert(), Game.Text("JenabKhanTxt"));
