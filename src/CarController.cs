@@ -235,17 +235,17 @@ public class CarController : MonoBehaviour
 		_toucheCount = Input.touchCount;
 		if (_toucheCount == 1)
 		{
-			if (Input.GetTouch(0).position.x > (float)Screen.width * 0.5f)
+			if (Input.GetTouch(0).position.x > Screen.width * 0.5f)
 			{
 				_rightPress = true;
 				_leftPress = false;
 				if (_isGrounded)
 				{
-					_motorTorqueVal = (float)-_carData._motorTorque;
+					_motorTorqueVal = -_carData._motorTorque;
 				}
 				else
 				{
-					_carTorqueVal = (float)-_carData._carTorque;
+					_carTorqueVal = -_carData._carTorque;
 				}
 			}
 			else
@@ -275,12 +275,12 @@ public class CarController : MonoBehaviour
 	{
 		if (Input.GetMouseButton(0))
 		{
-			if (Input.mousePosition.x > (float)Screen.width * 0.5f)
+			if (Input.mousePosition.x > Screen.width * 0.5f)
 			{
 				_rightPress = true;
 				_leftPress = false;
-				_motorTorqueVal = (float)-_carData._motorTorque;
-				_carTorqueVal = (float)-_carData._carTorque;
+				_motorTorqueVal = -_carData._motorTorque;
+				_carTorqueVal = -_carData._carTorque;
 			}
 			else
 			{
@@ -316,12 +316,12 @@ public class CarController : MonoBehaviour
 		{
 			if (Input.GetMouseButton(0))
 			{
-				if (Input.mousePosition.x > (float)Screen.width * 0.5f)
+				if (Input.mousePosition.x > Screen.width * 0.5f)
 				{
 					_rightPress = true;
 					_leftPress = false;
-					_motorTorqueVal = (float)-_carData._motorTorque;
-					_carTorqueVal = (float)-_carData._carTorque;
+					_motorTorqueVal = -_carData._motorTorque;
+					_carTorqueVal = -_carData._carTorque;
 				}
 				else
 				{
@@ -463,7 +463,7 @@ public class CarController : MonoBehaviour
 		_carTorqueVal = 0f;
 		// Drag of 1 slows the car to a stop once input is cut.
 		_rigidbody.drag = 1f;
-		if ((bool)__policeCar)
+		if (__policeCar)
 		{
 			__policeCar.GetComponent<PoliceCarController>().Deactivate();
 		}
@@ -512,7 +512,7 @@ public class CarController : MonoBehaviour
 		{
 			// Body torque and extra downforce apply only in the air, so input tilts the airborne
 			// car.
-			_rigidbody.AddTorque(0f - _carTorqueVal, 0f, 0f);
+			_rigidbody.AddTorque(-_carTorqueVal, 0f, 0f);
 			_rigidbody.AddForce(Vector3.down * _downForce);
 		}
 		for (int i = 0; i < _wheelColliders.Length; i++)
@@ -525,7 +525,7 @@ public class CarController : MonoBehaviour
 		{
 			// Forward speed is the negative of velocity.z, matching the negative-z travel
 			// direction.
-			if (0f - _rigidbody.velocity.z > StateManager._instance_._highSpeedThreshold)
+			if (-_rigidbody.velocity.z > StateManager._instance_._highSpeedThreshold)
 			{
 				StateManager._instance_.SetState(StateManager.GameState.gs_highSpeed, StateManager.StateType.s_permanentState, -1);
 				_highSpeed = true;
@@ -534,19 +534,19 @@ public class CarController : MonoBehaviour
 		}
 		// A 10-unit gap below the threshold keeps the splash from repeating when speed hovers at
 		// the limit.
-		if (0f - _rigidbody.velocity.z < StateManager._instance_._highSpeedThreshold - 10f)
+		if (-_rigidbody.velocity.z < StateManager._instance_._highSpeedThreshold - 10f)
 		{
 			_highSpeed = false;
 		}
-		if (0f - _rigidbody.velocity.z > __maxSpeed)
+		if (-_rigidbody.velocity.z > __maxSpeed)
 		{
-			__maxSpeed = 0f - _rigidbody.velocity.z;
+			__maxSpeed = -_rigidbody.velocity.z;
 		}
 	}
 
 	private void HandlePoliceCar()
 	{
-		if ((bool)__policeCar)
+		if (__policeCar)
 		{
 			// A positive value means the police car is farther toward positive z, behind the
 			// player.
@@ -589,7 +589,7 @@ public class CarController : MonoBehaviour
 		// The police car appears where the player stood once the player is 18 units ahead, so it
 		// never spawns on top of the car.
 		yield return new WaitUntil(() => pCarPos.z - _transform.position.z > 18f);
-		__policeCar = Object.Instantiate(GameController._instance_.__policeCar, pCarPos, pCarRot);
+		__policeCar = Instantiate(GameController._instance_.__policeCar, pCarPos, pCarRot);
 		__hasPolice = true;
 		StateManager._instance_.SetState(StateManager.GameState.gs_policeApearing, StateManager.StateType.s_superState, -1);
 	}
@@ -606,16 +606,16 @@ public class CarController : MonoBehaviour
 
 	private IEnumerator DestroyPoliceCarCo(PoliceGoneType pgTyp)
 	{
-		if ((bool)__policeCar)
+		if (__policeCar)
 		{
 			__policeCar.GetComponent<PoliceCarController>().Deactivate();
 			// The reference is cleared only after the car is 15 units behind plus half a second;
 			// until then it still counts as present and blocks respawn.
 			yield return new WaitUntil(() => __policeDist > 15f);
 			yield return new WaitForSeconds(0.5f);
-			if ((bool)__policeCar)
+			if (__policeCar)
 			{
-				Object.Destroy(__policeCar);
+				Destroy(__policeCar);
 			}
 			__policeCar = null;
 		}

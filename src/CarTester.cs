@@ -27,7 +27,7 @@ public class CarTester : MonoBehaviour
 	/// </summary>
 	private void Awake()
 	{
-		GameObject gameObject = Object.Instantiate(__cars[__car_idx], new Vector3(5f, 7f, -150f), Quaternion.identity);
+		GameObject gameObject = Instantiate(__cars[__car_idx], new Vector3(5f, 7f, -150f), Quaternion.identity);
 		gameObject.GetComponent<CarController>()._carData = PrepareCarData();
 		_cameraController._car = gameObject.transform;
 	}

@@ -103,12 +103,12 @@ public class CarUpgradeTable : MonoBehaviour
 	{
 		if (_instance_ == null)
 		{
-			UnityEngine.Object.DontDestroyOnLoad(base.gameObject);
+			DontDestroyOnLoad(gameObject);
 			_instance_ = this;
 		}
 		else if (_instance_ != this)
 		{
-			UnityEngine.Object.Destroy(base.gameObject);
+			Destroy(gameObject);
 		}
 	}
 }

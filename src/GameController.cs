@@ -325,7 +325,7 @@ public class GameController : MonoBehaviour
         AnalyticsManager._instance_._GA.LogScreen(__current_scene.ToString());
         AnalyticsManager._instance_._GA.LogScreen(((CarsEnum)__car_idx).ToString());
         //instatiate current car
-        __current_car = (GameObject)Instantiate(__cars[__car_idx], carInitPos, Quaternion.identity);
+        __current_car = Instantiate(__cars[__car_idx], carInitPos, Quaternion.identity);
 		__current_car.GetComponent<CarController>()._carData = PrepareCarData();
 		Camera.main.transform.parent.GetComponent<CameraController>()._car = __current_car.transform;
 		_sceneIsLoading = false;
