@@ -43,7 +43,7 @@ public class CarData
 	{
 	}
 
-	public CarData(int carIndex, float motorTorque, float gravity, float carMass, float wheelMass, float wheelDampingRate, float suspensionSpring, float suspensionDamper, float suspensionDistance, float suspensionTargetPosition, float carTorque, float frontWheelsTorquq, float wheelFriction)
+	public CarData(int carIndex, float motorTorque, float gravity, float carMass, float wheelMass, float wheelDampingRate, float suspensionSpring, float suspensionDamper, float suspensionDistance, float suspensionTargetPosition, float carTorque, float frontWheelsTorque, float wheelFriction)
 	{
 		_carIndex = carIndex;
 		_motorTorque = motorTorque;
@@ -56,7 +56,7 @@ public class CarData
 		_suspensionDistance = suspensionDistance;
 		_suspensionTargetPosition = suspensionTargetPosition;
 		_carTorque = carTorque;
-		_frontWheelsTorque = frontWheelsTorquq;
+		_frontWheelsTorque = frontWheelsTorque;
 		_wheelFriction = wheelFriction;
 	}
 }

@@ -27,9 +27,9 @@ public class CarTester : MonoBehaviour
 	/// </summary>
 	private void Awake()
 	{
-		GameObject gameObject = Instantiate(__cars[__car_idx], new Vector3(5f, 7f, -150f), Quaternion.identity);
-		gameObject.GetComponent<CarController>()._carData = PrepareCarData();
-		_cameraController._car = gameObject.transform;
+		GameObject car = Instantiate(__cars[__car_idx], new Vector3(5f, 7f, -150f), Quaternion.identity);
+		car.GetComponent<CarController>()._carData = PrepareCarData();
+		_cameraController._car = car.transform;
 	}
 
 	/// <summary>
@@ -50,8 +50,8 @@ public class CarTester : MonoBehaviour
 		float suspensionDistance = CarUpgradeTable._instance_.__table.__cars[__car_idx].__stability_upg[__stability_lev]._suspensionDistance;
 		float suspensionTargetPosition = CarUpgradeTable._instance_.__table.__cars[__car_idx].__stability_upg[__stability_lev]._suspensionTargetPosition;
 		float carTorque = CarUpgradeTable._instance_.__table.__cars[__car_idx].__flipFactor_upg[__flipFactor_lev]._carTorque;
-		float frontWheelsTorquq = CarUpgradeTable._instance_.__table.__cars[__car_idx].__fourWD_Upg[__fourWD_lev]._frontWheelsTorque;
+		float frontWheelsTorque = CarUpgradeTable._instance_.__table.__cars[__car_idx].__fourWD_Upg[__fourWD_lev]._frontWheelsTorque;
 		float wheelFriction = CarUpgradeTable._instance_.__table.__cars[__car_idx].__fourWD_Upg[__fourWD_lev]._wheelFriction;
-		return new CarData(__car_idx, motorTorque, gravity, carMass, wheelMass, wheelDampingRate, suspensionSpring, suspensionDamper, suspensionDistance, suspensionTargetPosition, carTorque, frontWheelsTorquq, wheelFriction);
+		return new CarData(__car_idx, motorTorque, gravity, carMass, wheelMass, wheelDampingRate, suspensionSpring, suspensionDamper, suspensionDistance, suspensionTargetPosition, carTorque, frontWheelsTorque, wheelFriction);
 	}
 }

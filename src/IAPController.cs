@@ -201,7 +201,7 @@ public class IAPEventHandler
         InfoUI._IAPMsg = "OnMarketPurchaseStarted: " + pvi.ItemId;
     }
 
-    public void onMarketPurchase(PurchasableVirtualItem pvi, string payload,Dictionary<string, string> extraa)
+    public void onMarketPurchase(PurchasableVirtualItem pvi, string payload,Dictionary<string, string> extra)
     {
         IAPController.OnPurchaseDone(pvi.ItemId);
         IAPController.StopIAP();
@@ -216,7 +216,7 @@ public class IAPEventHandler
         InfoUI._IAPMsg = "onMarketRefund : " + pvi.ItemId;
     }
 
-    public void onItemPurchased(PurchasableVirtualItem pvi, string kk)
+    public void onItemPurchased(PurchasableVirtualItem pvi, string payload)
     {
         InfoUI._IAPMsg = "onItemPurchased : " + pvi.ItemId;
     }

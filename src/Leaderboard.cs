@@ -88,18 +88,18 @@ public class Leaderboard : MonoBehaviour
         form.AddField ("Distance", (int)GameController._instance_.__gameData__.__max_distance);
         form.AddField ("Score",    GameController._instance_.__gameData__.__score);
 
-        WWW updateLeaqderboardWWW = new WWW("http://203.0.113.10/LeaderboardUpdate.php", form);
+        WWW updateLeaderboardWWW = new WWW("http://203.0.113.10/LeaderboardUpdate.php", form);
 
-        yield return updateLeaqderboardWWW;
+        yield return updateLeaderboardWWW;
 
-        if(updateLeaqderboardWWW.error != null)
+        if(updateLeaderboardWWW.error != null)
         {
             Debug.LogError("Cannot update leaderboard!!");
             StateManager._instance_.SetState(StateManager.GameState.gs_serverFailed, StateManager.StateType.s_normalState);
         }
         else
         {
-            string responseMsg = updateLeaqderboardWWW.text;
+            string responseMsg = updateLeaderboardWWW.text;
             
             // Only the exact response "Success" counts; anything else, including extra whitespace,
             // is a server failure.
@@ -124,18 +124,18 @@ public class Leaderboard : MonoBehaviour
         form.AddField ("ProtectionPass", "PROTECTION_PASS_PLACEHOLDER");
         form.AddField ("PageNum", _pageNum);
 
-        WWW fetchLeaqderboardWWW = new WWW("http://203.0.113.10/LeaderboardFetch.php", form);
+        WWW fetchLeaderboardWWW = new WWW("http://203.0.113.10/LeaderboardFetch.php", form);
 
-        yield return fetchLeaqderboardWWW;
+        yield return fetchLeaderboardWWW;
 
-        if(fetchLeaqderboardWWW.error != null)
+        if(fetchLeaderboardWWW.error != null)
         {
             Debug.LogError ("Cannot fetch leaderboard!!");
             StateManager._instance_.SetState(StateManager.GameState.gs_serverFailed, StateManager.StateType.s_normalState, 1);
         }
         else
         {
-            string fetchedData = fetchLeaqderboardWWW.text;
+            string fetchedData = fetchLeaderboardWWW.text;
 
             // Page was out of range; only the counter is corrected and the table keeps its old
             // rows.

@@ -21,10 +21,10 @@ public class LoadingPanel : MonoBehaviour
 
     public void ShowLoadingPanel()
     {
-        StartCoroutine(ShowLoadingPanelCoroutin());
+        StartCoroutine(ShowLoadingPanelCoroutine());
     }
 
-    private IEnumerator ShowLoadingPanelCoroutin()
+    private IEnumerator ShowLoadingPanelCoroutine()
     {
         // Upper bound is exclusive, so 0 to 15 matches the sixteen tips; adding a tip needs the
         // bound raised.

@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class PoliceCarController : CarController {
 
-  private AudioSource _ambulanceAudioSource;
+  private AudioSource _policeAudioSource;
   public AudioClip _policeChasingAudio;
   public AudioClip _policeAproachingAudio;
 
@@ -42,7 +42,7 @@ public class PoliceCarController : CarController {
 
       _transform = GetComponent<Transform>();			
 		_rigidbody = GetComponent<Rigidbody>();
-      _ambulanceAudioSource = GetComponent<AudioSource>();
+      _policeAudioSource = GetComponent<AudioSource>();
       _redMat = _lights.GetComponent<Renderer>().materials[0];
       _blueMat = _lights.GetComponent<Renderer>().materials[1];
 
@@ -157,9 +157,9 @@ public class PoliceCarController : CarController {
       }
       if (CarController.__hasPolice && !GameController._instance_.__gamePaused)
       {
-          float terget = 1.0f - Mathf.InverseLerp(0.0f, 120.0f, CarController.__policeDist);
-          terget *= 1.0f;
-          _ambulanceAudioSource.volume = _soundFxVol * (terget * terget);
+          float target = 1.0f - Mathf.InverseLerp(0.0f, 120.0f, CarController.__policeDist);
+          target *= 1.0f;
+          _policeAudioSource.volume = _soundFxVol * (target * target);
 
 
           if (!_policeChasingPlaying)
@@ -171,7 +171,7 @@ public class PoliceCarController : CarController {
       }
       else
       {
-          _ambulanceAudioSource.Stop();
+          _policeAudioSource.Stop();
       }
 
 	}
@@ -179,11 +179,11 @@ public class PoliceCarController : CarController {
   void PlayPoliceChasingAudio()
   {
 
-      if (!_ambulanceAudioSource.isPlaying)
+      if (!_policeAudioSource.isPlaying)
       {
-          _ambulanceAudioSource.loop = true;
-          _ambulanceAudioSource.clip = _policeChasingAudio;
-          _ambulanceAudioSource.Play();
+          _policeAudioSource.loop = true;
+          _policeAudioSource.clip = _policeChasingAudio;
+          _policeAudioSource.Play();
           _policeChasingPlaying = true;
 
       }
@@ -191,14 +191,14 @@ public class PoliceCarController : CarController {
 
   public void PlayPoliceAproachingAudio()
   {
-      _ambulanceAudioSource.loop = false;
-      _ambulanceAudioSource.clip = _policeAproachingAudio;
-      _ambulanceAudioSource.Play();
+      _policeAudioSource.loop = false;
+      _policeAudioSource.clip = _policeAproachingAudio;
+      _policeAudioSource.Play();
       _policeChasingPlaying = false;
   }
   public void StopPoliceAudio()
   {
-      _ambulanceAudioSource.Stop();
+      _policeAudioSource.Stop();
   }
 
 	void FixedUpdate()
