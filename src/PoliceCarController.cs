@@ -146,7 +146,7 @@ public class PoliceCarController : CarController {
     
 		if(CarController.__hasPolice)
 		{
-			_factor = Mathf.Lerp(_minFactorVal,_maxFactorVal,CarController.__policeDist/120.0f);
+			_factor = Mathf.Lerp(_minFactorVal,_maxFactorVal,CarController.__policeDist/CarController.__policeDestroyDist);
 
 
 			_speedFactor = _factor;
@@ -157,8 +157,7 @@ public class PoliceCarController : CarController {
       }
       if (CarController.__hasPolice && !GameController._instance_.__gamePaused)
       {
-          float target = 1.0f - Mathf.InverseLerp(0.0f, 120.0f, CarController.__policeDist);
-          target *= 1.0f;
+          float target = 1.0f - Mathf.InverseLerp(0.0f, CarController.__policeDestroyDist, CarController.__policeDist);
           _policeAudioSource.volume = _soundFxVol * (target * target);
 
 

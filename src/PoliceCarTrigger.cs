@@ -12,7 +12,6 @@ public class PoliceCarTrigger : MonoBehaviour {
 
             StateManager._instance_.SetState(StateManager.GameState.gs_policeCrashed, StateManager.StateType.s_superState);
 
-            float terget = 1.0f - Mathf.InverseLerp(0.0f, 120.0f, CarController.__policeDist);
             CarController.__policeCar.GetComponent<PoliceCarController>().StopPoliceAudio();
 
             AudioController._instance_.PlayPoliceCrashedAudio();
