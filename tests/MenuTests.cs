@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// The main menu's jobs: choosing, unlocking, upgrading, the store, the settings and the tutorial.
+// The main menu: choosing, unlocking, upgrading, the store, the settings and the tutorial.
 public class MenuTests
 {
     [Fact]

@@ -7,7 +7,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// The jobs that go through the game's web server (the stand-in, reached as the game's proxy).
+// What goes through the game's web server (the stand-in, reached as the game's proxy).
 public class ServerTests
 {
     [Fact]
